@@ -42,11 +42,8 @@ public static class Host
             {
                 case "click":
                     var script = Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components)
-                        .FirstOrDefault(c => c is MonoBehaviour && c.GetType().GetMethod(words[1], BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly) != null);
-                    if (script == null)
-                    {
-                        return "error: no active script has a method " + words[1];
-                    }
+                        .FirstOrDefault(c => c is MonoBehaviour && c.GetType().GetMethod(words[1], BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly) != null)
+                        ?? throw new MissingMethodException("no active script has a method " + words[1]);
                     script.GetType().GetMethod(words[1]).Invoke(script, null);
                     break;
                 case "key":
@@ -62,7 +59,7 @@ public static class Host
                     }
                     return Show();
                 default:
-                    return "error: unknown command " + words[0] + " (click, key, axis or run)";
+                    return "error: unknown command " + words[0];
             }
         }
         catch (Exception e)
@@ -117,10 +114,19 @@ public static class Host
         return o;
     }
 
-    static GameObject Body(string name, float x)
+    static GameObject Box(string name, float x, float y, float width, float height, bool isTrigger = false)
     {
         var o = Make(name);
-        o.transform.position = new Vector3(x, 0);
+        o.transform.position = new Vector3(x, y);
+        var box = o.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(width, height);
+        box.isTrigger = isTrigger;
+        return o;
+    }
+
+    static GameObject Body(string name, float x, float height)
+    {
+        var o = Box(name, x, 0, 0.5f, height);
         o.AddComponent<Rigidbody2D>();
         return o;
     }
@@ -131,7 +137,7 @@ public static class Host
         {
             foreach (var (name, x) in new[] { ("Player", -8f), ("Player2", 8f) })
             {
-                var paddle = Body(name, x);
+                var paddle = Body(name, x, 2.5f);
                 // child 0 the paddle's art (a blank placeholder), child 1 its arrow tag
                 Make(name + "Art", false, paddle);
                 Make(name + "Arrows", false, paddle);
@@ -168,11 +174,24 @@ public static class Host
         gm.wallOldScore = Make("WallOldScore", false, gm.wallGameOver);
         gm.wallScore = Make("WallScore", true, gm.wallGameOver).AddComponent<TextMeshProUGUI>();
         // the prefab: out of the scene until GameManager instantiates it
-        gm.ball = Body("Ball", 0);
+        gm.ball = Body("Ball", 0, 0.5f);
+        gm.ball.AddComponent<Ball>();
         Engine.objects.Remove(gm.ball);
         if (scene == "1P")
         {
-            Body("CPU", 8).AddComponent<CPU>().difficultyText = Make("DifficultyText").AddComponent<TextMeshProUGUI>();
+            Body("CPU", 8, 2.5f).AddComponent<CPU>().difficultyText = Make("DifficultyText").AddComponent<TextMeshProUGUI>();
+        }
+        Box("TopBorder", 0, 5.5f, 20, 1);
+        Box("BottomBorder", 0, -5.5f, 20, 1);
+        // the goals behind the paddles; in "Wall" a wall stands on player 2's side instead
+        Box("Goal1", -10.5f, 0, 2, 12, true);
+        if (scene == "Wall")
+        {
+            Box("Wall", 8.5f, 0, 1, 10);
+        }
+        else
+        {
+            Box("Goal2", 10.5f, 0, 2, 12, true);
         }
     }
 }

@@ -112,6 +112,21 @@ public class Rigidbody2D : Component
     public Vector2 velocity;
 }
 
+public class Collider2D : Component
+{
+    public bool isTrigger;
+}
+
+public class BoxCollider2D : Collider2D
+{
+    public Vector2 size;
+}
+
+public class Collision2D
+{
+    public GameObject gameObject;
+}
+
 public class AudioClip : Object
 {
 }
@@ -205,6 +220,7 @@ public static class Engine
     internal static List<GameObject> doomed = new();
     internal static string scene, nextScene;
     static List<(MonoBehaviour owner, IEnumerator routine, float at)> routines = new();
+    static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new();
 
     // A new start: no objects, coroutines, input or prefs.
     public static void Reset()
@@ -297,9 +313,11 @@ public static class Engine
         }
     }
 
+    // Moves the bodies, then tells the scripts of each box that begins to overlap another.
     static void Move()
     {
-        foreach (var o in objects.Where(o => o.activeInHierarchy))
+        var live = objects.Where(o => o.activeInHierarchy).ToList();
+        foreach (var o in live)
         {
             var rb = o.GetComponent<Rigidbody2D>();
             if (rb != null)
@@ -308,6 +326,29 @@ public static class Engine
                 o.transform.position = new Vector3(p.x + rb.velocity.x * Time.deltaTime, p.y + rb.velocity.y * Time.deltaTime);
             }
         }
+        var boxes = live.Select(o => o.GetComponent<BoxCollider2D>()).Where(b => b != null).ToList();
+        var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
+        foreach (var a in boxes)
+        {
+            foreach (var b in boxes.Where(b => a != b && Overlap(a, b)))
+            {
+                if (now.Add((a, b)) && !touching.Contains((a, b)))
+                {
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    foreach (var script in a.gameObject.components.OfType<MonoBehaviour>())
+                    {
+                        Call(script, trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", trigger ? b : new Collision2D { gameObject = b.gameObject });
+                    }
+                }
+            }
+        }
+        touching = now;
+    }
+
+    static bool Overlap(BoxCollider2D a, BoxCollider2D b)
+    {
+        Vector3 p = a.transform.position, q = b.transform.position;
+        return Math.Abs(p.x - q.x) * 2 < a.size.x + b.size.x && Math.Abs(p.y - q.y) * 2 < a.size.y + b.size.y;
     }
 
     static void Kill(GameObject o)

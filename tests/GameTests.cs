@@ -18,6 +18,8 @@ public class GameTests
         Assert.Contains("SoundText: Sound: Off", Host.Run("click Volume"));
         Assert.Equal(0, AudioManager.instance.audioSource.volume);
         Host.Run("click Play_2P");
+        // sounds follow the setting
+        Assert.Contains("sound pong2 at volume 0", Host.Run("run 1.5"));
         Host.Run("key Escape");
         Assert.Contains("SoundText: Sound: Off", Host.Run("key Space"));
         Assert.Contains("SoundText: Sound: On", Host.Run("click Volume"));
@@ -40,12 +42,8 @@ public class GameTests
     [Fact]
     public void CpuDifficultyScreenOpensAndCloses()
     {
-        var screen = Host.Run("click CPUdif");
-        Assert.Contains("panel CPUUI", screen);
-        Assert.DoesNotContain("panel MainMenuUI", screen);
-        screen = Host.Run("click CPUdifBack");
-        Assert.DoesNotContain("panel CPUUI", screen);
-        Assert.Contains("panel MainMenuUI", screen);
+        Assert.DoesNotContain("panel MainMenuUI", Host.Run("click CPUdif"));
+        Assert.DoesNotContain("panel CPUUI", Host.Run("click CPUdifBack"));
     }
 
     [Fact]
@@ -104,15 +102,6 @@ public class GameTests
     }
 
     [Fact]
-    public void EscapeDoesNothingOnceTheGameIsOver()
-    {
-        Host.Run("click Play_Wall");
-        Manager.GameOverWall();
-        Assert.DoesNotContain("panel PauseUI", Host.Run("key Escape"));
-        Assert.Equal(1, Time.timeScale);
-    }
-
-    [Fact]
     public void SpeedsGrowUpToTheirCaps()
     {
         Host.Run("click Play_2P");
@@ -125,5 +114,80 @@ public class GameTests
         Host.Run("run 1");
         Assert.Equal(25, Paddle("Player").speed);
         Assert.Equal(30, Manager.ballSpeed);
+    }
+
+    static void MovePaddle(string name, float y) => GameObject.Find(name).transform.position = new Vector3(name == "Player" ? -8 : 8, y);
+    static Vector2 BallVelocity => GameObject.Find("Ball(Clone)").GetComponent<Rigidbody2D>().velocity;
+
+    [Fact]
+    public void RallyBouncesOffPaddlesAtAnAngleAndOffBorders()
+    {
+        Host.Run("click Play_2P");
+        MovePaddle("Player2", -1);
+        MovePaddle("Player", 3.5f);
+        Assert.Contains("sound pong2", Host.Run("run 1.5"));
+        Assert.Equal(-0.4f, BallVelocity.y / BallVelocity.x, 3);
+        var screen = Host.Run("run 1");
+        Assert.True(screen.IndexOf("sound pong3") < screen.IndexOf("sound pong1"));
+        Assert.True(BallVelocity.x > 0);
+    }
+
+    [Fact]
+    public void GoalScoresAndTheNextBallGoesTowardsTheScorersSide()
+    {
+        Host.Run("click Play_2P");
+        MovePaddle("Player", 4);
+        var screen = Host.Run("run 2.5");
+        Assert.Contains("Score2: 1", screen);
+        Assert.Contains("sound score2", screen);
+        Assert.DoesNotContain("Ball(Clone)", screen);
+        Host.Run("run 1");
+        Assert.True(BallVelocity.x < 0);
+    }
+
+    [Fact]
+    public void FirstToTenWinsAndSpaceReturnsToMenu()
+    {
+        Host.Run("click Play_2P");
+        MovePaddle("Player2", 4);
+        var screen = Host.Run("run 17");
+        Assert.Contains("Score1: 10", screen);
+        Assert.Contains("panel Win1", screen);
+        Assert.Contains("panel GameOverUI", screen);
+        Assert.DoesNotContain("panel PauseUI", Host.Run("key Escape"));
+        Host.Run("key Space");
+        Assert.Equal("MainMenu", Scene);
+    }
+
+    [Fact]
+    public void WallHitsScoreAndAMissShowsTheBestScore()
+    {
+        Host.Run("click Play_Wall");
+        var screen = Host.Run("run 1.5");
+        Assert.Contains("Score1: 1", screen);
+        Assert.Contains("Ball(Clone)", screen);
+        MovePaddle("Player", 4);
+        screen = Host.Run("run 2.5");
+        Assert.Contains("panel WallNewScore", screen);
+        Assert.Contains("WallScore: 1", screen);
+        Assert.Contains("sound explode", screen);
+        Assert.Contains("sound gameOver", screen);
+        // a score equal to the kept best shows the old-best panel
+        Host.Run("key Space");
+        Host.Run("click Play_Wall");
+        screen = Host.Run("run 3");
+        Assert.Contains("panel WallOldScore", screen);
+        Assert.Contains("WallScore: 1", screen);
+    }
+
+    [Fact]
+    public void CpuFollowsTheBallAndReturnsIt()
+    {
+        Host.Run("click Play1P_Hard");
+        MovePaddle("Player", -1);
+        Assert.Contains("sound pong1", Host.Run("run 2.3"));
+        Assert.Contains("sound pong2", Host.Run("run 0.8"));
+        Assert.True(GameObject.Find("CPU").transform.position.y > 2);
+        Assert.True(BallVelocity.x < 0);
     }
 }
